@@ -35,5 +35,6 @@ public class DogBark : Script {
 	
 	void SpawnSoundWave()
 	{
+		Instantiate(soundWave, Transform.position, Transform.rotation);
 	}
 }

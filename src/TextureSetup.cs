@@ -29,9 +29,9 @@ public class TextureSetup : MonoBehaviour
         if(material != null)
         {
             Vector2 totalOffset = this.offset + new Vector2(fineOffsetX, fineOffsetY);
-            // Offset and tiling are both wrapped into [0, 1), so a tiling of 2 becomes 0.
+            // The offset is wrapped into [0, 1); the tiling is set as given.
             material.SetTextureOffset(textureName, Range01(totalOffset));
-            material.SetTextureScale(textureName, Range01(tiling));
+            material.SetTextureScale(textureName, tiling);
             material.SetTexture(textureName, texture);
         }
     }

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ChallengeMode : MonoBehaviour
+{
+    public bool CheckEnabled()
+    {
+        return GlobalVariables.isChallengeMode;
+    }
+}
