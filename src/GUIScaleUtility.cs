@@ -13,11 +13,12 @@ public static class GUIScaleUtility
 {
     static int width;
     static int height;
+    static int changedFrame = -1;
 
     /// <summary>
-    /// Whether the screen size differs from the one at the previous Update.
+    /// Whether the screen size changed in this frame, so that every caller of Update sees it.
     /// </summary>
-    public static bool ScreenChanged { get; private set; }
+    public static bool ScreenChanged { get { return changedFrame == Time.frameCount; } }
 
     public static SupportedAspect Aspect
     {
@@ -30,9 +31,12 @@ public static class GUIScaleUtility
 
     public static void Update()
     {
-        ScreenChanged = Screen.width != width || Screen.height != height;
-        width = Screen.width;
-        height = Screen.height;
+        if (Screen.width != width || Screen.height != height)
+        {
+            changedFrame = Time.frameCount;
+            width = Screen.width;
+            height = Screen.height;
+        }
     }
 
     /// <summary>

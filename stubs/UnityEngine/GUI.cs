@@ -1,4 +1,5 @@
 // Plain stand-in for the Unity engine: the immediate mode GUI. Not Unity's code.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -41,6 +42,7 @@ namespace UnityEngine
         }
     }
 
+    [Serializable]
     public class GUIStyle
     {
         public Font font;

@@ -316,11 +316,6 @@ namespace UnityEngine
             return copy;
         }
 
-        internal bool Has(string name)
-        {
-            return Find(GetType(), name) != null;
-        }
-
         internal void Call(string name, object value = null)
         {
             MethodInfo method = Find(GetType(), name);

@@ -154,10 +154,12 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
         public static float timeSinceLevelLoad { get; internal set; }
+        public static int frameCount { get; private set; }
         public static int captureFramerate;
 
         internal static void Advance(float realDelta)
         {
+            frameCount++;
             deltaTime = captureFramerate > 0 ? 1f / captureFramerate : realDelta;
             time += deltaTime;
             timeSinceLevelLoad += deltaTime;
@@ -167,6 +169,7 @@ namespace UnityEngine
         internal static void Reset()
         {
             time = deltaTime = realtimeSinceStartup = timeSinceLevelLoad = 0;
+            frameCount = 0;
             captureFramerate = 0;
         }
     }
