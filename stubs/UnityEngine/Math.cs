@@ -191,7 +191,6 @@ namespace UnityEngine
 
     public struct LayerMask
     {
-        public int value;
     }
 
     public static class Mathf

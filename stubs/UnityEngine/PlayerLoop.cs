@@ -28,7 +28,7 @@ namespace UnityEngine
             foreach (MonoBehaviour behaviour in live.Where(b => !b.started))
             {
                 behaviour.started = true;
-                behaviour.Call("Start");
+                Run(behaviour, "Start");
             }
             foreach (string message in new[] { "FixedUpdate", "Update", "LateUpdate" })
             {
@@ -58,8 +58,23 @@ namespace UnityEngine
             {
                 if (Runs(behaviour))
                 {
-                    behaviour.Call(message);
+                    Run(behaviour, message);
                 }
+            }
+        }
+
+        /// <summary>
+        /// As in the engine, an exception is logged and the frame goes on.
+        /// </summary>
+        static void Run(MonoBehaviour behaviour, string message)
+        {
+            try
+            {
+                behaviour.Call(message);
+            }
+            catch (Exception e)
+            {
+                Console.Error.WriteLine(e);
             }
         }
 
@@ -216,7 +231,6 @@ namespace UnityEngine
     public enum TouchPhase
     {
         Began,
-        Moved,
         Ended
     }
 
