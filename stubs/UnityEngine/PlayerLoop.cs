@@ -15,6 +15,7 @@ namespace UnityEngine
     {
         internal static readonly List<Object> toDestroy = new List<Object>();
         internal static string pendingLevel;
+        internal static int pendingIndex;
 
         /// <summary>
         /// The levels of the build, by index.
@@ -93,7 +94,7 @@ namespace UnityEngine
             {
                 Unload(false);
                 Application.loadedLevelName = pendingLevel;
-                Application.loadedLevel = Array.IndexOf(levels, pendingLevel);
+                Application.loadedLevel = pendingIndex;
                 Time.timeSinceLevelLoad = 0;
                 pendingLevel = null;
             }
@@ -198,11 +199,13 @@ namespace UnityEngine
         public static void LoadLevel(string name)
         {
             PlayerLoop.pendingLevel = name;
+            PlayerLoop.pendingIndex = Array.IndexOf(PlayerLoop.levels, name);
         }
 
         public static void LoadLevel(int index)
         {
-            LoadLevel(index < PlayerLoop.levels.Length ? PlayerLoop.levels[index] : "Level" + index);
+            PlayerLoop.pendingLevel = index < PlayerLoop.levels.Length ? PlayerLoop.levels[index] : "";
+            PlayerLoop.pendingIndex = index;
         }
     }
 
