@@ -36,7 +36,7 @@ public class ControllerHandler
                 controlMode = ControlType.Controller;
             }
             // Checked before keys, because anyKey also counts mouse buttons.
-            else if (Input.GetMouseButton(0) || Input.GetMouseButton(1) || Input.GetMouseButton(2))
+            else if (Input.GetMouseButton(0))
             {
                 controlMode = ControlType.Mouse;
             }

@@ -227,20 +227,18 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public float fieldOfView = 60;
-
         /// <summary>
         /// The first enabled camera tagged MainCamera.
         /// </summary>
         public static Camera main { get { return FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.tag == "MainCamera"); } }
 
         /// <summary>
-        /// A perspective projection to pixels, y from the bottom; z is the depth in front of the camera.
+        /// A perspective projection with a field of view of 60 degrees to pixels, y from the bottom; z is the depth in front of the camera.
         /// </summary>
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
             Vector3 p = Quaternion.Inverse(transform.rotation) * (position - transform.position);
-            float scale = 1 / (p.z * (float)System.Math.Tan(fieldOfView * System.Math.PI / 360));
+            float scale = 1 / (p.z * (float)System.Math.Tan(System.Math.PI / 6));
             float aspect = (float)Screen.width / Screen.height;
             return new Vector3((p.x * scale / aspect + 1) / 2 * Screen.width, (p.y * scale + 1) / 2 * Screen.height, p.z);
         }
@@ -286,8 +284,8 @@ namespace UnityEngine
                 }
                 float t1 = (min[i] - o[i]) / d[i];
                 float t2 = (max[i] - o[i]) / d[i];
-                near = Mathf.Max(near, Mathf.Min(t1, t2));
-                far = Mathf.Min(far, Mathf.Max(t1, t2));
+                near = System.Math.Max(near, Mathf.Min(t1, t2));
+                far = Mathf.Min(far, System.Math.Max(t1, t2));
             }
             return near <= far;
         }

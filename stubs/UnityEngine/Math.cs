@@ -45,7 +45,7 @@ namespace UnityEngine
         public static Vector3 down { get { return new Vector3(0, -1, 0); } }
 
         public Vector3 normalized { get { return From(N.Vector3.Normalize(To())); } }
-        public float magnitude { get { return To().Length(); } }
+        internal float magnitude { get { return To().Length(); } }
 
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
         {
@@ -58,7 +58,7 @@ namespace UnityEngine
             return toTarget.magnitude <= maxDistanceDelta ? target : current + toTarget.normalized * maxDistanceDelta;
         }
 
-        public static Vector3 Scale(Vector3 a, Vector3 b)
+        internal static Vector3 Scale(Vector3 a, Vector3 b)
         {
             return From(a.To() * b.To());
         }
@@ -200,7 +200,6 @@ namespace UnityEngine
         public static float Abs(float f) { return Math.Abs(f); }
         public static float Min(float a, float b) { return Math.Min(a, b); }
         public static int Min(int a, int b) { return Math.Min(a, b); }
-        public static float Max(float a, float b) { return Math.Max(a, b); }
         public static float Clamp(float value, float min, float max) { return Math.Clamp(value, min, max); }
         public static float Clamp01(float value) { return Math.Clamp(value, 0, 1); }
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }

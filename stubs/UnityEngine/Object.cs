@@ -374,14 +374,14 @@ namespace UnityEngine
         internal List<Transform> children = new List<Transform>();
         Transform parentTransform;
 
-        public Vector3 localPosition;
+        internal Vector3 localPosition;
         public Quaternion localRotation = Quaternion.identity;
         public Vector3 localScale = Vector3.one;
 
         public Transform parent { get { return parentTransform; } set { SetParent(value); } }
         public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
 
-        public void SetParent(Transform value)
+        internal void SetParent(Transform value)
         {
             parentTransform?.children.Remove(this);
             parentTransform = value;
