@@ -3,8 +3,7 @@ using UnityEngine;
 public enum AchievementType
 {
     NoTimeToExplain,
-    ADogAWhale,
-    SmartGuy
+    ADogAWhale
 }
 
 /// <summary>

@@ -21,5 +21,10 @@ public static class WorldState
         {
             PlayDogAnimation(null, new PlayDogAnimationEventArgs(PlayDogAnimationEventArgs.AnimationType.Idle));
         }
+        // The dog walks while the level plays.
+        if (state == State.Playing && PlayDogAnimation != null)
+        {
+            PlayDogAnimation(null, new PlayDogAnimationEventArgs(PlayDogAnimationEventArgs.AnimationType.Running));
+        }
     }
 }

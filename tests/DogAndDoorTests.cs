@@ -73,6 +73,8 @@ public class DogAndDoorTests : SceneTest
         catcher.wakeUpBobSounds = new[] { Clip("Wake") };
         Frames(1);
         Assert.Equal(2, animation["DogWalk"].speed);
+        WorldState.SetState(World.Playing);
+        Assert.True(animation.IsPlaying("DogWalk"));
         SleepwalkerState.SetState(Walker.Walking);
         Enter(catcher.gameObject, "Sleepwalker");
         Assert.True(animation.IsPlaying("DogBark"));

@@ -137,6 +137,7 @@ public class ScreenTests : SceneTest
         Assert.Contains(GUI.drawn, d => d.text == "Press Escape to skip" && d.color.a == 1);
         Frames(150);
         Assert.Contains(GUI.drawn, d => d.text == "Press Escape to skip" && d.color.a == 0);
+        Assert.Contains(GUI.drawn, d => d.texture == movie && d.color.a == 1);
         Assert.Equal("", Application.loadedLevelName);
         Frames(40);
         Assert.Equal("Level1", Application.loadedLevelName);

@@ -59,6 +59,11 @@ namespace UnityEngine
             {
                 if (Runs(behaviour))
                 {
+                    // The engine begins each OnGUI call with the GUI colour white.
+                    if (message == "OnGUI")
+                    {
+                        GUI.color = Color.white;
+                    }
                     Run(behaviour, message);
                 }
             }
