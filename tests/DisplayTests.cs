@@ -59,7 +59,7 @@ public class DisplayTests : SceneTest
     [Fact]
     public void ColorFlashWithOneColourStaysOnItAndWithNoneRaisesNothing()
     {
-        Assert.Equal(Enumerable.Repeat(Color.black, 6), Flash(2, Color.black));
+        Assert.Equal(Enumerable.Repeat(new Color(0, 0, 0), 6), Flash(2, new Color(0, 0, 0)));
         Assert.Empty(Flash(2));
     }
 
@@ -76,10 +76,10 @@ public class DisplayTests : SceneTest
         setter.colors[1] = Color.white;
         setter.ColorChanged();
         Assert.Equal(Color.white, text.color);
-        setter.PrimaryColor = Color.black;
+        setter.PrimaryColor = new Color(0, 0, 0);
         Assert.Equal(Color.white, text.color);
         setter.SetColor(0);
-        Assert.Equal(Color.black, text.color);
+        Assert.Equal(new Color(0, 0, 0), text.color);
         setter.PrimaryColor = red;
         Assert.Equal(red, text.color);
     }
