@@ -10,6 +10,7 @@ public class DestroyWhenDonePlaying : MonoBehaviour {
         if (source == null)
         {
             Destroy(gameObject);
+            enabled = false;
         }
 	}
 	

@@ -71,7 +71,7 @@ public class SoundHandler2D : Script
 
     /// <summary>
     /// This list is static, so it is shared by all handlers and survives scene loads. Destroyed
-    /// sources are skipped in Update.
+    /// sources are skipped in Update and dropped when a handler starts.
     /// </summary>
     private static List<AudioContainer> audioContainers = new List<AudioContainer>();
     /// <summary>
@@ -85,6 +85,7 @@ public class SoundHandler2D : Script
             if (container.audioSource == source)
             {
                 container.startingVolume = volume;
+                container.audioSource.volume = volume * container.volumePercent;
                 break;
             }
         }
@@ -101,6 +102,7 @@ public class SoundHandler2D : Script
             filter.enabled = false;
         }
 
+        audioContainers.RemoveAll(container => container.audioSource == null);
         FilterAndAddSources(FindObjectsOfType<AudioSource>());
     }
 
@@ -108,6 +110,10 @@ public class SoundHandler2D : Script
     {
         foreach (AudioSource source in sources)
         {
+            if (audioContainers.Exists(container => container.audioSource == source))
+            {
+                continue;
+            }
             // The reduced list is checked first, so a name on both lists gets a reduced fade.
             if (reducedsoundGameObjects.Contains(source.GetTopLevelTransform().name))
             {

@@ -331,7 +331,9 @@ public class Tutorial : Script {
 		isActive = false;
 		isLoaded = false;
 		DisableSubtitles();
-		HighlightAll(false);
+		if (highlighting) {
+			HighlightAll(false);
+		}
 		// Dequeue from manager
 		manager.Dequeue();
 		// Destroy myself

@@ -52,7 +52,7 @@ public class TutorialLiftStateChanger : Script {
 
     void HandleLift()
     {
-        // Fires once, since hasBeenLifted is never cleared.
+        // Fires once per lift, since hasBeenLifted is cleared only when the object is placed.
         if (hasBeenLifted || Mathf.Approximately(originalHeight, GameObject.transform.position.y))
         {
             return;
@@ -78,8 +78,6 @@ public class TutorialLiftStateChanger : Script {
 
     void HandlePlace()
     {
-        // With destroyOnPlace false, this runs on every frame the object rests back at its start
-        // height, queueing placeTutorial each time.
         if (!hasBeenLifted || !Mathf.Approximately(originalHeight, GameObject.transform.position.y))
         {
             return;
@@ -93,6 +91,7 @@ public class TutorialLiftStateChanger : Script {
         {
             TutorialManager.Instance.Queue(placeTutorial);
         }
+        hasBeenLifted = false;
         if (destroyOnPlace)
         {
             Destroy(this);

@@ -108,6 +108,9 @@ public class SoundAndTutorialTests : SceneTest
         var intro = Tutorial();
         intro.changeStateWhenDone = true;
         intro.stateWhenDone = World.Playing;
+        var lamp = new GameObject("Lamp", typeof(Renderer)).GetComponent<Renderer>();
+        intro.highlightTargets = new[] { lamp.gameObject };
+        intro.highlightDuration = 0;
         manager.introTutorial = intro.gameObject;
         Frames(1);
         TutorialManager.StartPreplay();
@@ -125,6 +128,7 @@ public class SoundAndTutorialTests : SceneTest
         Assert.True(bubble == null && !manager.HasTutorials);
         Assert.Empty(GUI.drawn);
         Assert.Equal(World.Playing, WorldState.CurrentState);
+        Assert.Equal(Color.white, lamp.material.color);
     }
 
     [Theory]
@@ -205,6 +209,7 @@ public class SoundAndTutorialTests : SceneTest
         var changer = box.AddComponent<TutorialLiftStateChanger>();
         changer.onLiftSpawnTutorial = lift.gameObject;
         changer.onPlaceSpawnTutorial = place.gameObject;
+        changer.destroyOnPlace = false;
         Frames(1);
         manager.enabled = false;
         box.transform.position = Vector3.up;
