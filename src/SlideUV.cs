@@ -15,8 +15,8 @@ public class SlideUV : MonoBehaviour {
     public Vector2 velocity;
 
     private const string MAIN = "_MainTex";
-    private const string BUMP = "_SecTex";
-    private const string SECONDARY = "_BumpMap";
+    private const string BUMP = "_BumpMap";
+    private const string SECONDARY = "_SecTex";
 
     private float startTime;
     private float speed;
