@@ -70,7 +70,7 @@ public class EndSceneDoorOpener : Script {
         {
             // Taken once, the first frame the world is Playing. Sources created later are never
             // faded.
-            audioSources = FindObjectsOfType(typeof(AudioSource)) as AudioSource[];
+            audioSources = FindObjectsOfType<AudioSource>();
             audioSourcesFound = true;
         }
 

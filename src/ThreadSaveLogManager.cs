@@ -49,7 +49,7 @@ public class ThreadSaveLogManager : MonoBehaviour {
 	    // runs on the main thread.
 	    while(debugQueue.Count > 0)
         {
-            Debug.Log((string)debugQueue.Dequeue());
+            Debug.Log(debugQueue.Dequeue());
         }
 	}
 

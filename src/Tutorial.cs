@@ -175,7 +175,7 @@ public class Tutorial : Script {
 		}
 		if (texture != null) {
 			// Create tutorial bubble
-			bubbleObject = Instantiate(bubblePrefab) as GameObject;
+			bubbleObject = Instantiate(bubblePrefab);
 			bubbleObject.transform.localScale = Vector3.zero;
 			bubbleTransform = bubbleObject.transform;
 			// Orients the bubble once so its forward axis is opposite the camera's forward. Move

@@ -56,15 +56,7 @@ namespace UnityEngine
 
         public static T[] FindObjectsOfType<T>() where T : Object
         {
-            return (T[])FindObjectsOfType(typeof(T));
-        }
-
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            Object[] found = all.Where(o => type.IsInstanceOfType(o) && o != null && IsActive(o)).ToArray();
-            Array typed = Array.CreateInstance(type, found.Length);
-            Array.Copy(found, typed, found.Length);
-            return (Object[])typed;
+            return all.OfType<T>().Where(o => o != null && IsActive(o)).ToArray();
         }
 
         static bool IsActive(Object o)
