@@ -90,9 +90,7 @@ public static class DataEncoding
             log = log.Trim();
 
             var charLog = log.ToCharArray();
-            var splitIndex = -1;
-
-            splitIndex = System.Array.FindIndex(charLog, (char c) => PRIMARY_LOG_SPLITTERS.Contains(c));
+            var splitIndex = System.Array.FindIndex(charLog, (char c) => PRIMARY_LOG_SPLITTERS.Contains(c));
             var splitSize = splitIndex;
 
             // The first ':', '.' or newline is used only at index 1 to 34. Otherwise the body is

@@ -89,8 +89,7 @@ public class SlopeModelRotate : Script {
         float startX = (rotMatrix * start).x;
         // t is 0 at the start, 1 at the end, and outside that range past either end. For example,
         // start x 2, end x 6, and position x 3 give 0.25. Start and end must differ.
-        float res = ((rotMatrix * Transform.position).x - startX) / ((rotMatrix * end).x - startX);
-        return res;
+        return ((rotMatrix * Transform.position).x - startX) / ((rotMatrix * end).x - startX);
     }
 
     private void SetSlopeGravity(float t, SlopeInformation slope)

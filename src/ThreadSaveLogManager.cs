@@ -56,9 +56,8 @@ public class ThreadSaveLogManager : MonoBehaviour {
     private void Initialize()
     {
         DontDestroyOnLoad(this);
-        Queue tmp = new Queue();
         // The synchronized wrapper lets Log be called from any thread.
-        debugQueue = Queue.Synchronized(tmp);
+        debugQueue = Queue.Synchronized(new Queue());
     }
 
     public void Log(string message)
