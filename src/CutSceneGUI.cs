@@ -216,10 +216,10 @@ public class CutSceneGUI : MonoBehaviour
     {
         // Pressed look when the mouse is held inside the rect or the controller highlight is on
         // this button. With controller Interact it also counts as a click.
-        var made = (Input.GetMouseButton(0) && rectangle.Contains(GUIScaleUtility.GetMousePosition())) || activatedButton == controllerButton;
+        var pressed = (Input.GetMouseButton(0) && rectangle.Contains(GUIScaleUtility.GetMousePosition())) || activatedButton == controllerButton;
 
         // Never reports a click while hidden or after a choice was made.
-        return visible && (GUI.Button(rectangle, text, made ? PressedStyle : ButtonStyle) || (made && ControllerHandler.Instance.Interact)) && useable;
+        return visible && (GUI.Button(rectangle, text, pressed ? PressedStyle : ButtonStyle) || (pressed && ControllerHandler.Instance.Interact)) && useable;
     }
 
     /// <summary>

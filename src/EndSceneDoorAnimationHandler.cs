@@ -18,9 +18,9 @@ public class EndSceneDoorAnimationHandler : Script
 	void Start ()
 	{
 		// EndSceneDoorOpener must be on the same GameObject, or GetComponent returns null here.
-		EndSceneDoorOpener childScript = gameObject.GetComponent<EndSceneDoorOpener>();
+		EndSceneDoorOpener doorOpener = gameObject.GetComponent<EndSceneDoorOpener>();
 		
-		childScript.PlayAnimation += new System.EventHandler<PlayDoorAnimationEventArgs>(AnimationEventHandler);
+		doorOpener.PlayAnimation += new System.EventHandler<PlayDoorAnimationEventArgs>(AnimationEventHandler);
 	}
 
 	

@@ -51,7 +51,7 @@ public class SlopeModelRotate : Script {
     private void HandleSlopeGravity()
     {
         float t = 0.0f;
-        float half;
+        float distance;
         float closestT = 0.0f;
         // If the list is empty, closestSlope stays null and the rotation is left unchanged.
         float smallestDistance = Mathf.Infinity;
@@ -60,11 +60,11 @@ public class SlopeModelRotate : Script {
         foreach (SlopeInformation slope in slopes)
         {
             t = GetT(slope);
-            half = Mathf.Abs(t - 0.5f);
+            distance = Mathf.Abs(t - 0.5f);
 
-            if (half < smallestDistance)
+            if (distance < smallestDistance)
             {
-                smallestDistance = half;
+                smallestDistance = distance;
                 closestT = t;
                 closestSlope = slope;
             }

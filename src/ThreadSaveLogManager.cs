@@ -21,8 +21,8 @@ public class ThreadSaveLogManager : MonoBehaviour {
         {
             // Creating the object runs its Awake but not its Start, so it is initialised right
             // away.
-            GameObject ge = new GameObject("ThreadSaveLogManager", typeof(ThreadSaveLogManager));
-            logHandler = ge.GetComponent<ThreadSaveLogManager>();
+            GameObject logObject = new GameObject("ThreadSaveLogManager", typeof(ThreadSaveLogManager));
+            logHandler = logObject.GetComponent<ThreadSaveLogManager>();
         }
         instance = logHandler;
         logHandler.Initialize();

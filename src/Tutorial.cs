@@ -292,11 +292,11 @@ public class Tutorial : Script {
 	void AnimateIn() {
 		// For example, with FadeInTime 0.5, the value is 0.5 after 0.25 s, giving half of
 		// targetScale. Lerp clamps, so later frames hold full scale.
-		float animator = (GetTime()-animationStart)/(animationEnd - animationStart);
+		float progress = (GetTime()-animationStart)/(animationEnd - animationStart);
 		if (bubbleTransform != null) {
-			bubbleTransform.localScale = Vector3.Lerp(Vector3.zero, manager.targetScale, animator);
+			bubbleTransform.localScale = Vector3.Lerp(Vector3.zero, manager.targetScale, progress);
 		}
-		if (animator >= 1) {
+		if (progress >= 1) {
 			// Animation finished
 			unfolded = true;
 			isActive = true;
@@ -304,12 +304,12 @@ public class Tutorial : Script {
 	}
 
 	void AnimateOut() {
-		float animator = (GetTime()-animationStart)/(animationEnd - animationStart);
+		float progress = (GetTime()-animationStart)/(animationEnd - animationStart);
 		if (bubbleTransform != null) {
-			bubbleTransform.localScale = Vector3.Lerp(manager.targetScale, Vector3.zero, animator);
+			bubbleTransform.localScale = Vector3.Lerp(manager.targetScale, Vector3.zero, progress);
 		}
 		unfolded = false;
-		if (animator >= 1) {
+		if (progress >= 1) {
 			SetFinished();
 		}
 	}
@@ -432,9 +432,9 @@ public class Tutorial : Script {
 		if (fadingSound) {
 			// Start fading
 			if (managerAudioSource.isPlaying) {
-				float visible = (Time.time-fadeSoundFrom)/manager.soundFadeTime;
-				managerAudioSource.volume = Mathf.Lerp(1, 0, visible);
-				if (visible < 1) {
+				float progress = (Time.time-fadeSoundFrom)/manager.soundFadeTime;
+				managerAudioSource.volume = Mathf.Lerp(1, 0, progress);
+				if (progress < 1) {
 					return;
 				}
 			}
