@@ -1,6 +1,5 @@
 // Plain stand-in for the Unity engine: objects, components and their life cycle. Not Unity's code.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -355,7 +354,7 @@ namespace UnityEngine
         }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal List<Transform> children = new List<Transform>();
         Transform parentTransform;
@@ -414,11 +413,6 @@ namespace UnityEngine
         public Transform FindChild(string path)
         {
             return Find(path);
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return children.ToList().GetEnumerator();
         }
 
         internal override Component Clone()

@@ -122,7 +122,7 @@ namespace UnityEngine
             }
             if (obj is GameObject go)
             {
-                foreach (Transform child in go.transform)
+                foreach (Transform child in go.transform.children.ToList())
                 {
                     DestroyNow(child.gameObject);
                 }
